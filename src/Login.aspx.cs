@@ -14,6 +14,15 @@ using System.Diagnostics;
 
 public partial class Login : PageBase
 {
+    protected System.Web.UI.WebControls.Label Label4;
+    protected System.Web.UI.WebControls.Label Label5;
+    protected System.Web.UI.WebControls.Label Label6;
+    protected System.Web.UI.HtmlControls.HtmlGenericControl trMessage;
+    protected System.Web.UI.WebControls.Literal idiomasBanderas;
+    protected System.Web.UI.WebControls.Repeater RpBanderas;
+    protected System.Web.UI.WebControls.TextBox UsuarioTextBox;
+    protected System.Web.UI.WebControls.TextBox ContrasenaTextBox;
+
     #region "Page Events"
 
     public void Page_PreInit()
@@ -142,7 +151,7 @@ public partial class Login : PageBase
     /// </summary>
     public void RpBanderas_ItemCommand(Object source, RepeaterCommandEventArgs e)
     {
-        Server.Transfer("cambiaridioma.aspx?lan=" + e.CommandArgument);
+        Server.Transfer("CambiarIdioma.aspx?lan=" + e.CommandArgument);
     }
     #endregion
 

@@ -8,6 +8,10 @@ using System.Configuration;
 
 public partial class SeleccionarImagen : PageBase
 {
+    protected System.Web.UI.WebControls.Label lblTituloPagina;
+    protected Includes_Toolbar Toolbar;
+    protected System.Web.UI.WebControls.FileUpload FileUpload1;
+
     #region "Page Events"
 
     protected void Page_PreInit(object sender, EventArgs e)

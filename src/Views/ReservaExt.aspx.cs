@@ -15,6 +15,16 @@ using Ralsara.Criptography;
 
 public partial class ReservaExt : PageBase
 {
+    protected System.Web.UI.WebControls.Label label1;
+    protected System.Web.UI.WebControls.Label label1a;
+    protected System.Web.UI.WebControls.Label label2;
+    protected System.Web.UI.WebControls.Label label3;
+    protected System.Web.UI.WebControls.Label label4;
+    protected System.Web.UI.WebControls.Label label5;
+    protected System.Web.UI.WebControls.Button cmdAceptar;
+    protected System.Web.UI.WebControls.Button cmdCancelar;
+    protected System.Web.UI.WebControls.Button cmdSalir;
+
     #region "Page Events"
 
     protected void Page_PreInit(object sender, EventArgs e)
