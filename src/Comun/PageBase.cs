@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Threading;
 using System.Web;
 using System.Web.Security;
-using System.Web.UI;
 
 using RALVAVEX.GRSalas.BC;
 
@@ -120,7 +119,7 @@ public class PageBase : System.Web.UI.Page
 
     private void MostrarAlerta(string clave, string mensaje)
     {
-        ScriptManager.RegisterStartupScript(this, this.GetType(), clave, "alert('" + HttpUtility.JavaScriptStringEncode(mensaje) + "');", true);
+        ClientScript.RegisterStartupScript(this.GetType(), clave, "alert('" + HttpUtility.JavaScriptStringEncode(mensaje) + "');", true);
     }
 
     #endregion

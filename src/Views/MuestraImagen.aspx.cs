@@ -19,7 +19,7 @@ public partial class MuestraImagen : PageBase
             {
                 if (GetSessionObject("FicheroSubido") != null)
                 {
-                    byte[] content = (byte[])GetSessionObject("FicheroSubido");
+                    byte[] content = (byte[])((System.Collections.ArrayList)GetSessionObject("FicheroSubido"))[1];
                     Response.BinaryWrite(content);
                 }
             }

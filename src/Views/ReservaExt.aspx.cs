@@ -54,7 +54,7 @@ public partial class ReservaExt : PageBase
                 String strParametrosEncriptados;
                 strParametrosEncriptados = Request.Params["ID"].ToString().Replace(" ", "+");
 
-                strParametrosDesencriptados = Ralsara.Criptography.Criptography.Descifrar(strParametrosEncriptados, (Server.MapPath("~/Claves") + "\\" + ConfigurationManager.AppSettings["ficheroClaves"].ToString()));
+                strParametrosDesencriptados = Ralsara.Criptography.Criptography.Descifrar(strParametrosEncriptados, System.IO.Path.Combine(Server.MapPath("~/Claves"), ConfigurationManager.AppSettings["ficheroClaves"].ToString()));
 
                 if (strParametrosDesencriptados != String.Empty && strParametrosDesencriptados != null)
                 {
