@@ -8,7 +8,6 @@ namespace RALVAVEX.GRSalas.BC
     /// </summary>
     public class SALA
     {
-        public int ID_SALA { get; set; }
         public string DESC_SALA { get; set; }
         public string UBICACION { get; set; }
         public string EMAIL_RESPONSABLE { get; set; }
@@ -20,7 +19,6 @@ namespace RALVAVEX.GRSalas.BC
             if (dtSala.Rows.Count > 0)
             {
                 DataRow fila = dtSala.Rows[0];
-                ID_SALA = idSala;
                 DESC_SALA = fila["DESC_SALA"].ToString();
                 UBICACION = fila["UBICACION"].ToString();
                 EMAIL_RESPONSABLE = fila["EMAIL_RESPONSABLE"].ToString();
