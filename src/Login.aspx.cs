@@ -62,7 +62,7 @@ public partial class Login : PageBase
                 this.Session.Add("IDIOMA", ConfigurationManager.AppSettings["IdiomaPorDefecto"].ToString());
                 SetCookies();
             }
-            Resources.Resource.Culture = new System.Globalization.CultureInfo(this.Session["IDIOMA"].ToString());
+            System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo(this.Session["IDIOMA"].ToString());
             numFilasTabla = this.Session["IDIOMA"].ToString();
 
             Label4.Text = Resources.Resource.AccesoSistema;

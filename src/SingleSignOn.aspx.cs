@@ -54,7 +54,7 @@ public partial class SingleSignOn : PageBase
                 SetCookies();
             }
 
-            Resources.Resource.Culture = new System.Globalization.CultureInfo((string)Session["IDIOMA"].ToString());
+            System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo((string)Session["IDIOMA"].ToString());
 
             try
             {

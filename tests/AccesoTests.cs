@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -86,6 +87,19 @@ namespace GRSalas.Tests
 
             Assert.Equal("/Default.aspx", inicio.Url);
             Assert.Contains("My preferences", inicio.Html);
+        }
+
+        [Fact]
+        public async Task Idioma_PeticionesALaVezEnDosIdiomas_CadaUnaEnElSuyo()
+        {
+            HttpClient ingles = Navegador(), español = Navegador();
+            await Post(ingles, "SingleSignOn.aspx", ("correo", NuevoUsuario()), ("passwd", Contraseña), ("Idioma", "en-GB"));
+            await Post(español, "SingleSignOn.aspx", ("correo", NuevoUsuario()), ("passwd", Contraseña), ("Idioma", "es-ES"));
+
+            Pagina[] paginas = await Task.WhenAll(Enumerable.Range(0, 40).Select(i => Get(i % 2 == 0 ? ingles : español, "Default.aspx")));
+
+            for (int i = 0; i < paginas.Length; i++)
+                Assert.Contains(i % 2 == 0 ? "My preferences" : "Mis preferencias", paginas[i].Html);
         }
 
         [Fact]

@@ -21,6 +21,8 @@ namespace GRSalas.Tests
     public static class Sitio
     {
         public const string Contraseña = "clave";
+        // Como la guarda el sitio: "sal:hash" PBKDF2-SHA256 en hexadecimal
+        static readonly string ContraseñaGuardada = "salprueba:" + Convert.ToHexString(Rfc2898DeriveBytes.Pbkdf2(Contraseña, Encoding.UTF8.GetBytes("salprueba"), 100000, HashAlgorithmName.SHA256, 32));
         static readonly string Raiz = RaizProyecto(AppContext.BaseDirectory);
 
         static string RaizProyecto(string carpeta) =>
@@ -81,7 +83,7 @@ namespace GRSalas.Tests
         public static string NuevoUsuario(bool activo = true, string nombre = "Ana", string apellido = "García")
         {
             string email = "u" + Guid.NewGuid().ToString("N")[..10] + "@ejemplo.es";
-            Sql($"INSERT INTO USUARIO (EMAIL, CONTRASENA, NOMBRE, APELLIDO1, ACTIVO) VALUES ('{email}', '{Contraseña}', '{nombre}', '{apellido}', {(activo ? 1 : 0)})");
+            Sql($"INSERT INTO USUARIO (EMAIL, CONTRASENA, NOMBRE, APELLIDO1, ACTIVO) VALUES ('{email}', '{ContraseñaGuardada}', '{nombre}', '{apellido}', {(activo ? 1 : 0)})");
             return email;
         }
 

@@ -1,5 +1,7 @@
 using System;
 using System.Data;
+using System.Security.Cryptography;
+using System.Text;
 
 namespace RALVAVEX.GRSalas.BC
 {
@@ -8,6 +10,8 @@ namespace RALVAVEX.GRSalas.BC
     /// </summary>
     public class USUARIO
     {
+        private const int ITERACIONES = 100000;
+
         public int ID_USUARIO { get; set; }
         public string EMAIL { get; set; }
         public string CONTRASENA { get; set; }
@@ -30,6 +34,22 @@ namespace RALVAVEX.GRSalas.BC
                 NOMBRE = fila["NOMBRE"].ToString();
                 APELLIDO1 = fila["APELLIDO1"].ToString();
                 ACTIVO = Convert.ToBoolean(fila["ACTIVO"]);
+            }
+        }
+
+        /// <summary>
+        /// Comprueba la contraseña con CONTRASENA, que guarda "sal:hash": el hash PBKDF2-SHA256 en hexadecimal de la contraseña con la sal
+        /// </summary>
+        public bool ComprobarContrasena(string contraseña)
+        {
+            string[] partes = CONTRASENA.Split(':');
+            if (partes.Length != 2 || partes[0].Length < 8)
+            {
+                return false;
+            }
+            using (Rfc2898DeriveBytes pbkdf2 = new Rfc2898DeriveBytes(contraseña, Encoding.UTF8.GetBytes(partes[0]), ITERACIONES, HashAlgorithmName.SHA256))
+            {
+                return String.Equals(BitConverter.ToString(pbkdf2.GetBytes(32)).Replace("-", ""), partes[1], StringComparison.OrdinalIgnoreCase);
             }
         }
     }

@@ -53,14 +53,13 @@ public class PageBase : System.Web.UI.Page
     #region "Cultura y textos"
 
     /// <summary>
-    /// Aplica el idioma de la sesión (o el de por defecto) al hilo y a los textos de Resource
+    /// Aplica el idioma de la sesión (o el de por defecto) al hilo, del que toman su idioma los textos de Resource
     /// </summary>
     protected override void InitializeCulture()
     {
         string idioma = Convert.ToString(this.Session["IDIOMA"] ?? ConfigurationManager.AppSettings["IdiomaPorDefecto"]);
         Thread.CurrentThread.CurrentCulture = CultureInfo.CreateSpecificCulture(idioma);
         Thread.CurrentThread.CurrentUICulture = new CultureInfo(idioma);
-        Resources.Resource.Culture = Thread.CurrentThread.CurrentUICulture;
     }
 
     public string rmGlobal(string clave)
@@ -85,7 +84,7 @@ public class PageBase : System.Web.UI.Page
         }
 
         USUARIO oUsuario = new USUARIO(usuario);
-        if (oUsuario.ID_USUARIO == 0 || oUsuario.CONTRASENA != contraseña)
+        if (oUsuario.ID_USUARIO == 0 || !oUsuario.ComprobarContrasena(contraseña))
         {
             return Resources.Resource.ErrorUsuarioContraseña;
         }

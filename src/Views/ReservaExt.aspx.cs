@@ -103,7 +103,7 @@ public partial class ReservaExt : PageBase
                                                               reservaRep.RESERVA.EMAIL_PETICIONARIO;
 
                                                 label4.Text = Resources.Resource.Fecha + ": " +
-                                                              reservaRep.FECHA.ToString(Resources.Resource.Culture.DateTimeFormat.LongDatePattern) + " " +
+                                                              reservaRep.FECHA.ToString(System.Globalization.CultureInfo.CurrentUICulture.DateTimeFormat.LongDatePattern) + " " +
                                                               reservaRep.HORA_INI.Hours.ToString("00") + ":" +
                                                               reservaRep.HORA_INI.Minutes.ToString("00") + " - " +
                                                               reservaRep.HORA_FIN.Hours.ToString("00") + ":" +
@@ -112,7 +112,7 @@ public partial class ReservaExt : PageBase
                                             else
                                             {
                                                 label3.Text = Resources.Resource.Fecha + ": " +
-                                                              reservaRep.FECHA.ToString(Resources.Resource.Culture.DateTimeFormat.LongDatePattern) + " " +
+                                                              reservaRep.FECHA.ToString(System.Globalization.CultureInfo.CurrentUICulture.DateTimeFormat.LongDatePattern) + " " +
                                                               reservaRep.HORA_INI.Hours.ToString("00") + ":" +
                                                               reservaRep.HORA_INI.Minutes.ToString("00") + " - " +
                                                               reservaRep.HORA_FIN.Hours.ToString("00") + ":" +
@@ -189,7 +189,7 @@ public partial class ReservaExt : PageBase
                                                           reservaTR.EMAIL_PETICIONARIO;
 
                                             label5.Text = Resources.Resource.Fecha + ": " +
-                                                              RepetTipoRec.RESERVA_REPETICION.FECHA.ToString(Resources.Resource.Culture.DateTimeFormat.LongDatePattern) + " " +
+                                                              RepetTipoRec.RESERVA_REPETICION.FECHA.ToString(System.Globalization.CultureInfo.CurrentUICulture.DateTimeFormat.LongDatePattern) + " " +
                                                               RepetTipoRec.RESERVA_REPETICION.HORA_INI.Hours.ToString("00") + ":" +
                                                               RepetTipoRec.RESERVA_REPETICION.HORA_INI.Minutes.ToString("00") + " >> " +
                                                               RepetTipoRec.RESERVA_REPETICION.HORA_FIN.Hours.ToString("00") + ":" +
@@ -199,7 +199,7 @@ public partial class ReservaExt : PageBase
                                         else
                                         {
                                             label4.Text = Resources.Resource.Fecha + ": " +
-                                                            RepetTipoRec.RESERVA_REPETICION.FECHA.ToString(Resources.Resource.Culture.DateTimeFormat.LongDatePattern) + " " +
+                                                            RepetTipoRec.RESERVA_REPETICION.FECHA.ToString(System.Globalization.CultureInfo.CurrentUICulture.DateTimeFormat.LongDatePattern) + " " +
                                                             RepetTipoRec.RESERVA_REPETICION.HORA_INI.Hours.ToString("00") + ":" +
                                                             RepetTipoRec.RESERVA_REPETICION.HORA_INI.Minutes.ToString("00") + " >> " +
                                                             RepetTipoRec.RESERVA_REPETICION.HORA_FIN.Hours.ToString("00") + ":" +
