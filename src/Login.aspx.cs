@@ -56,20 +56,20 @@ public partial class Login : PageBase
             //Es necesario llamar al metodo en este momento ya que la cultura ha de estar aplicada para el login
             InitializeCulture();
 
-            string numFilasTabla = string.Empty;
+            string sIdioma = string.Empty;
             if (this.Session["IDIOMA"] == null)
             {
                 this.Session.Add("IDIOMA", ConfigurationManager.AppSettings["IdiomaPorDefecto"].ToString());
                 SetCookies();
             }
             System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo(this.Session["IDIOMA"].ToString());
-            numFilasTabla = this.Session["IDIOMA"].ToString();
+            sIdioma = this.Session["IDIOMA"].ToString();
 
             Label4.Text = Resources.Resource.AccesoSistema;
             Label5.Text = Resources.Resource.Usuario;
             Label6.Text = Resources.Resource.Contraseña;
 
-            CargarIdiomas(numFilasTabla);
+            CargarIdiomas(sIdioma);
             CargarBanderas();
 
             sw.Stop();
@@ -105,7 +105,7 @@ public partial class Login : PageBase
             IDIOMA idioma = lstIdiomas.Where(r => r.CULTURA == cultura).FirstOrDefault();
             if (idioma != null)
             {
-                String BanderaSeleccionada = idioma.CULTURA.Substring(0, 2).ToString().ToUpper();
+                String BanderaSeleccionada = idioma.CULTURA.Substring(0, 2).ToUpper();
 
                 sbBandera.Append("<ul class='menu_fav_leng'>");
                 sbBandera.Append("<li class='but_leng'>");
@@ -113,7 +113,7 @@ public partial class Login : PageBase
                 sbBandera.Append("<ul class='menu_leng' id='menuIdioma' runat='server' style='display: none;'>");
                 foreach (IDIOMA item in lstIdiomas)
                 {
-                    BanderaSeleccionada = item.CULTURA.Substring(0, 2).ToString().ToUpper();
+                    BanderaSeleccionada = item.CULTURA.Substring(0, 2).ToUpper();
                     String idIdioma = "li_" + BanderaSeleccionada;
 
                     sbBandera.Append("<li id='" + idIdioma + "' class='' runat='server' style='text-align:left'>");
