@@ -25,7 +25,7 @@ public partial class SingleSignOn : PageBase
 
         if ((Request.Form["correo"] != null) && (Request.Form["passwd"] != null))
         {
-            string error = ValidarUsuario(Request.Url.ToString(), Request.Form["correo"].ToString(), Request.Form["passwd"].ToString());
+            string error = ValidarUsuario(Request.Url.ToString(), Request.Form["correo"], Request.Form["passwd"]);
 
             if (!String.IsNullOrWhiteSpace(error))
             {
@@ -36,9 +36,9 @@ public partial class SingleSignOn : PageBase
 
             if (!String.IsNullOrEmpty(Request.Form["Idioma"]) && Session["IDIOMA"] == null)
             {
-                var dtIdioma = new IDIOMA(Request.Form["Idioma"]);
+                var idioma = new IDIOMA(Request.Form["Idioma"]);
 
-                if (dtIdioma.ID_IDIOMA != 0)
+                if (idioma.ID_IDIOMA != 0)
                 {
                     Session["IDIOMA"] = Request.Form["Idioma"];
                     SetCookies();
@@ -54,14 +54,14 @@ public partial class SingleSignOn : PageBase
                 SetCookies();
             }
 
-            System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo((string)Session["IDIOMA"].ToString());
+            System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo(Session["IDIOMA"].ToString());
 
             try
             {
                 sw.Stop();
                 if (System.Convert.ToBoolean(System.Configuration.ConfigurationManager.AppSettings["ImprovementsLog"].ToString()))
                 {
-                    new Ralsara.LOG.LogEntry(Ralsara.LOG.LogType.Info, System.Configuration.ConfigurationManager.AppSettings["AplicacionNombre"].ToString(), MethodBase.GetCurrentMethod().ReflectedType.FullName, MethodBase.GetCurrentMethod().Name, "USUARIO", "SSO " + Request.Form["correo"].ToString() + " - Tiempo utilizado: " + sw.Elapsed);
+                    new Ralsara.LOG.LogEntry(Ralsara.LOG.LogType.Info, System.Configuration.ConfigurationManager.AppSettings["AplicacionNombre"].ToString(), MethodBase.GetCurrentMethod().ReflectedType.FullName, MethodBase.GetCurrentMethod().Name, "USUARIO", "SSO " + Request.Form["correo"] + " - Tiempo utilizado: " + sw.Elapsed);
                 }
             }
             catch
