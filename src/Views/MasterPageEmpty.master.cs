@@ -22,11 +22,10 @@ public partial class MasterPageEmpty : System.Web.UI.MasterPage
         {
             this.Session.Add("IDIOMA", ConfigurationManager.AppSettings["IdiomaPorDefecto"].ToString());
         }
-        System.Globalization.CultureInfo ci = new System.Globalization.CultureInfo(this.Session["IDIOMA"].ToString());
         System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.CreateSpecificCulture(this.Session["IDIOMA"].ToString());
         System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo(this.Session["IDIOMA"].ToString());
 
-        this.formatoFecha = System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern.ToString();
+        this.formatoFecha = System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern;
         this.formatoDecimal = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
         this.formatoSeparadorMiles = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberGroupSeparator;
 
