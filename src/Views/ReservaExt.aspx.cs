@@ -48,18 +48,14 @@ public partial class ReservaExt : PageBase
 
             if (Request.Params["ID"] != null)
             {
-                String strParametrosDesencriptados = String.Empty;
-
                 // Se hace el replace para poner en el texto los signos + en vez de espacios
-                String strParametrosEncriptados;
-                strParametrosEncriptados = Request.Params["ID"].ToString().Replace(" ", "+");
+                String strParametrosEncriptados = Request.Params["ID"].Replace(" ", "+");
 
-                strParametrosDesencriptados = Ralsara.Criptography.Criptography.Descifrar(strParametrosEncriptados, System.IO.Path.Combine(Server.MapPath("~/Claves"), ConfigurationManager.AppSettings["ficheroClaves"].ToString()));
+                String strParametrosDesencriptados = Ralsara.Criptography.Criptography.Descifrar(strParametrosEncriptados, System.IO.Path.Combine(Server.MapPath("~/Claves"), ConfigurationManager.AppSettings["ficheroClaves"].ToString()));
 
                 if (strParametrosDesencriptados != String.Empty && strParametrosDesencriptados != null)
                 {
-                    String[] ArrayGestion = null;
-                    ArrayGestion = strParametrosDesencriptados.Split(Convert.ToChar(";"));
+                    String[] ArrayGestion = strParametrosDesencriptados.Split(';');
 
                     this.Session.Add("ArrayGestion", ArrayGestion);
 
@@ -75,7 +71,7 @@ public partial class ReservaExt : PageBase
                                 intRep = Convert.ToInt32(ArrayGestion[3]);
                                 if (Request.Params["Rep"] != null)
                                 {
-                                    intRep = int.Parse(Request.Params["Rep"].ToString());
+                                    intRep = int.Parse(Request.Params["Rep"]);
                                 }
 
                                 RESERVA reserva = new RESERVA(Convert.ToInt32(ArrayGestion[2]));
@@ -165,7 +161,7 @@ public partial class ReservaExt : PageBase
                                 intRep = Convert.ToInt32(ArrayGestion[3]);
                                 if (Request.Params["Rep"] != null)
                                 {
-                                    intRep = int.Parse(Request.Params["Rep"].ToString());
+                                    intRep = int.Parse(Request.Params["Rep"]);
                                 }
 
                                 RESERVA_REPETICION_TIPO_RECURSO RepetTipoRec = reservaTR.ObtenerRepeticionTipoRecurso(intRep, Convert.ToInt32(ArrayGestion[4]));
@@ -258,7 +254,7 @@ public partial class ReservaExt : PageBase
     }
 
     #endregion
-    #region "Page Events"
+    #region "Funciones Privadas"
 
     /// <summary>
     /// "Cambiamos el estado de la reserva a reservado desde los datos almacenados en la sesión
@@ -272,7 +268,7 @@ public partial class ReservaExt : PageBase
             int intRep = Convert.ToInt32(ArrayGestion[3]);
             if (Request.Params["Rep"] != null)
             {
-                intRep = int.Parse(Request.Params["Rep"].ToString());
+                intRep = int.Parse(Request.Params["Rep"]);
             }
 
             RESERVA_REPETICION RepReserva = reserva.ObtenerRepeticion(intRep);
@@ -303,7 +299,7 @@ public partial class ReservaExt : PageBase
             int intRep = Convert.ToInt32(ArrayGestion[3]);
             if (Request.Params["Rep"] != null)
             {
-                intRep = int.Parse(Request.Params["Rep"].ToString());
+                intRep = int.Parse(Request.Params["Rep"]);
             }
 
             RESERVA reserva = new RESERVA(Convert.ToInt32(ArrayGestion[2]));
@@ -336,15 +332,15 @@ public partial class ReservaExt : PageBase
             int intRep = Convert.ToInt32(ArrayGestion[3]);
             if (Request.Params["Rep"] != null)
             {
-                intRep = int.Parse(Request.Params["Rep"].ToString());
+                intRep = int.Parse(Request.Params["Rep"]);
             }
 
-            RESERVA_REPETICION_TIPO_RECURSO ReservaRep = reserva.ObtenerRepeticionTipoRecurso(intRep, Convert.ToInt32(ArrayGestion[4]));
+            RESERVA_REPETICION_TIPO_RECURSO RepetTipoRec = reserva.ObtenerRepeticionTipoRecurso(intRep, Convert.ToInt32(ArrayGestion[4]));
 
-            if (ReservaRep != null)
+            if (RepetTipoRec != null)
             {
-                if (!ReservaRep.GESTIONADO)
-                    reserva.GestionaRecurso(ReservaRep);
+                if (!RepetTipoRec.GESTIONADO)
+                    reserva.GestionaRecurso(RepetTipoRec);
             }
             else
             {
