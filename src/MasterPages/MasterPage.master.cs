@@ -127,11 +127,9 @@ public partial class MasterPage : System.Web.UI.MasterPage, IMasterPage
 
     public string rmGlobal(string clave)
     {
-        string strClave = clave;
         try
         {
-            strClave = Convert.ToString(GetGlobalResourceObject("Resource", clave));
-            return strClave;
+            return Convert.ToString(GetGlobalResourceObject("Resource", clave));
         }
         catch (Exception ex)
         { throw new Exception(ex.Message); }
